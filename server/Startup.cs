@@ -2,7 +2,7 @@ using AutoMapper;
 using DashboardMelvotor.Helpers;
 using DashboardMelvotor.Middleware;
 using DashboardMelvotor.Middlewares;
-using DashboardMelvotor.Models;
+using LicencesManagementServer.Models;
 using DashboardMelvotor.Services;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -39,7 +39,8 @@ namespace LicencesManagementServer
             // Scoped: each request gets its own instance of each context, disposed when the
             // request ends.
             services.AddScoped<AccountsContext>();
-            services.AddScoped<DataSourceContext>();
+            services.AddScoped<LicenceManagementContext>();
+            LicenceManagementContext.ConnectionString = Configuration.GetConnectionString("LicenceManagement");
 
             // DI management of CORS
             services.AddCors();
@@ -58,7 +59,7 @@ namespace LicencesManagementServer
         }
 
         // This method gets called by the runtime. Use this method to configure the HTTP request pipeline.
-        public void Configure(IApplicationBuilder app, IWebHostEnvironment env, AccountsContext accountsContext, DataSourceContext appContext, IOptions<AppSettings> appSettings)
+        public void Configure(IApplicationBuilder app, IWebHostEnvironment env, AccountsContext accountsContext, LicenceManagementContext appContext, IOptions<AppSettings> appSettings)
         {
             // The developer page shows stack traces, so it is enabled only in Development.
             if (env.IsDevelopment())

@@ -30,8 +30,18 @@ namespace LicencesManagementServer.Models
         /// </summary>
         protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
         {
-            optionsBuilder.UseSqlServer("data source=db-server.example;initial catalog=LicenceManagement;User ID=sa;Password=<password>;MultipleActiveResultSets=true");
+            ConfigureDatabase(optionsBuilder);
         }
+
+        /// <summary>
+        /// ConnectionStrings:LicenceManagement, which Startup reads from the configuration.
+        /// </summary>
+        public static string ConnectionString { get; set; }
+
+        /// <summary>
+        /// The one seam that points every context (this one and AccountsContext) at its database.
+        /// </summary>
+        public static Action<DbContextOptionsBuilder> ConfigureDatabase { get; set; } = optionsBuilder => optionsBuilder.UseSqlServer(ConnectionString);
 
         public virtual DbSet<Companies> Companies { get; set; }
         public virtual DbSet<Licences> Licences { get; set; }

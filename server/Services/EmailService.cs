@@ -1,0 +1,6 @@
+namespace DashboardMelvotor.Services
+{
+    public class EmailService : IEmailService
+    {
+    }
+}

@@ -1,0 +1,91 @@
+// Stand-in for SQL Server, which these machines can't run: it points the server's database seam
+// at a SQLite file, creates each context's tables from its model where they are missing (the
+// Migrations are SQL Server's and stay for it), and gives the KPI query the T-SQL functions and
+// three-part names that it uses.
+using System;
+using System.Data.Common;
+using System.Globalization;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
+using LicencesManagementServer.Models;
+using Microsoft.Data.Sqlite;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Diagnostics;
+
+namespace LicencesManagementServer.StandIn
+{
+    public static class SqlServerStandIn
+    {
+        // The format in which EF Core's SQLite provider stores DateTime values, so that the text
+        // that the functions return compares with the stored dates.
+        private const string DateFormat = "yyyy-MM-dd HH:mm:ss.FFFFFFF";
+
+        public static void Use(string connectionString)
+        {
+            LicenceManagementContext.ConfigureDatabase = optionsBuilder => optionsBuilder
+                .UseSqlite(connectionString)
+                .AddInterceptors(new TSqlFunctions(), new CurrentDatabaseNames());
+        }
+
+        /// <summary>
+        /// Creates the tables and indexes of the context's model that the database lacks.
+        /// </summary>
+        public static void CreateMissingTables(DbContext context)
+        {
+            var script = context.Database.GenerateCreateScript();
+            script = Regex.Replace(script, @"CREATE (UNIQUE )?(TABLE|INDEX) ", "CREATE $1$2 IF NOT EXISTS ");
+            foreach (var statement in script.Split(";"))
+            {
+                if (!string.IsNullOrWhiteSpace(statement))
+                {
+                    context.Database.ExecuteSqlRaw(statement);
+                }
+            }
+        }
+
+        private static DateTime ParseDate(string value)
+        {
+            return DateTime.Parse(value, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// GETDATE, YEAR, MONTH and DATEFROMPARTS, registered on every connection that opens.
+        /// </summary>
+        private class TSqlFunctions : DbConnectionInterceptor
+        {
+            public override void ConnectionOpened(DbConnection connection, ConnectionEndEventData eventData)
+            {
+                var sqlite = (SqliteConnection)connection;
+                sqlite.CreateFunction("GETDATE", () => DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture), false);
+                sqlite.CreateFunction("YEAR", (string date) => ParseDate(date).Year, true);
+                sqlite.CreateFunction("MONTH", (string date) => ParseDate(date).Month, true);
+                sqlite.CreateFunction("DATEFROMPARTS", (int year, int month, int day) => new DateTime(year, month, day).ToString(DateFormat, CultureInfo.InvariantCulture), true);
+            }
+
+            public override Task ConnectionOpenedAsync(DbConnection connection, ConnectionEndEventData eventData, CancellationToken cancellationToken = default)
+            {
+                ConnectionOpened(connection, eventData);
+                return Task.CompletedTask;
+            }
+        }
+
+        /// <summary>
+        /// Resolves [LicenceManagement].[dbo].[X] to the table X, as SQL Server does in its
+        /// current database.
+        /// </summary>
+        private class CurrentDatabaseNames : DbCommandInterceptor
+        {
+            public override InterceptionResult<DbDataReader> ReaderExecuting(DbCommand command, CommandEventData eventData, InterceptionResult<DbDataReader> result)
+            {
+                command.CommandText = command.CommandText.Replace("[LicenceManagement].[dbo].", "");
+                return result;
+            }
+
+            public override ValueTask<InterceptionResult<DbDataReader>> ReaderExecutingAsync(DbCommand command, CommandEventData eventData, InterceptionResult<DbDataReader> result, CancellationToken cancellationToken = default)
+            {
+                return new ValueTask<InterceptionResult<DbDataReader>>(ReaderExecuting(command, eventData, result));
+            }
+        }
+    }
+}
