@@ -184,10 +184,9 @@ namespace LicencesManagementServer.Controllers
             {
                 try
                 {
-                    // Null fields keep their stored values, but the name is always overwritten,
-                    // even with null.
+                    // Null fields keep their stored values.
                     company.COMP_img = image != null ? image : company.COMP_img;
-                    company.COMP_name = name;
+                    company.COMP_name = name != null ? name : company.COMP_name;
                     company.COMP_CIF = cif != null ? cif : company.COMP_CIF;
                     company.COMP_country = country != null ? country : company.COMP_country;
                     company.COMP_city = city != null ? city : company.COMP_city;

@@ -649,9 +649,7 @@ namespace LicencesManagementServer.Controllers
 
             try
             {
-                // Unlike the other ids, a project id of 0 still counts as a value here and gets
-                // assigned.
-                licence.LIC_PROJ_id = projectId.HasValue ? projectId.Value : licence.LIC_PROJ_id;
+                licence.LIC_PROJ_id = projectId > 0 ? projectId : licence.LIC_PROJ_id;
                 licence.LIC_SV_id = softwareVersionId > 0 ? softwareVersionId : licence.LIC_SV_id;
                 licence.LIC_U_activated_id = activatedUserId > 0 ? activatedUserId : licence.LIC_U_activated_id;
                 licence.LIC_U_expedited_by_id = expeditedByUserId > 0 ? expeditedByUserId : licence.LIC_U_expedited_by_id;

@@ -151,8 +151,8 @@ namespace LicencesManagementServer.Controllers
                 project.PROJ_MANT_end_date = maintenanceDateEnd;
                 project.PROJ_MANT_observations = maintenanceObservations;
                 project.PROJ_type = type;
-                // Sponsor is read from the request but not stored on create; type is always
-                // "customer".
+                project.PROJ_Sponsor = sponsor;
+                // The type is always "customer".
                 project.PROJ_number_of_licences = numberOfLicences;
 
                 _ProjectDB.Projects.Add(project);
@@ -312,9 +312,8 @@ namespace LicencesManagementServer.Controllers
                 projectIdSearch.PROJ_name = name != null ? name : projectIdSearch.PROJ_name;
                 projectIdSearch.PROJ_purchase_order = purchaseOrder != null ? purchaseOrder : projectIdSearch.PROJ_purchase_order;
                 projectIdSearch.PROJ_start_date = startDateString != null ? startDate : projectIdSearch.PROJ_start_date;
-                // With an empty end date, endDate is still default(DateTime), and that value is
-                // stored.
-                projectIdSearch.PROJ_end_date = endDateString != null ? endDate : projectIdSearch.PROJ_end_date;
+                // An empty end date leaves the project without one, as Add does.
+                projectIdSearch.PROJ_end_date = endDateString != "" ? endDate : null;
                 projectIdSearch.PROJ_U_id = userId > 0 ? userId : projectIdSearch.PROJ_U_id;
                 projectIdSearch.PROJ_COMP_id = companyId > 0 ? companyId : projectIdSearch.PROJ_COMP_id;
                 projectIdSearch.Companies = companyId > 0 ? company : projectIdSearch.Companies;

@@ -55,5 +55,18 @@ namespace LicencesManagementServer.Tests
                 await host.StopAsync();
             }
         }
+
+        [Fact]
+        public async Task SwaggerListsTheRoutesOfTheControllersAndServesItsPage()
+        {
+            var (status, body) = await _server.Get("/swagger/v1/swagger.json");
+
+            Assert.Equal(200, status);
+            var paths = body.GetProperty("paths");
+            Assert.All(new[] { "/General/FirstLoad", "/Kpis/getKpis", "/Maintenance/GetMaintenanceCall", "/Companies/Add", "/Licences/AddExtend", "/SoftwaresVersions/Update" },
+                path => Assert.True(paths.TryGetProperty(path, out _), path));
+            var page = await _server.Client.GetAsync("/swagger/index.html");
+            Assert.Equal("text/html", page.Content.Headers.ContentType.MediaType);
+        }
     }
 }

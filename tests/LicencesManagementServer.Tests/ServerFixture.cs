@@ -59,6 +59,12 @@ namespace LicencesManagementServer.Tests
             return ((int)response.StatusCode, text.Length > 0 ? JsonDocument.Parse(text).RootElement.Clone() : default);
         }
 
+        public async Task<(int Status, JsonElement Body)> Get(string path)
+        {
+            var response = await Client.GetAsync(path);
+            return ((int)response.StatusCode, JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement.Clone());
+        }
+
         /// <summary>
         /// Adds rows straight to the stand-in database, as nothing but the database creates users.
         /// </summary>
