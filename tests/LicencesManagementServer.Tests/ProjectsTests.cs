@@ -43,12 +43,12 @@ namespace LicencesManagementServer.Tests
         {
             var company = TestData.Company();
             var user = TestData.User(company.COMP_Id);
-            var request = Request(user.U_Id, company.COMP_Id);
+            var purchaseOrder = TestData.Unique("PO");
 
-            var (status, body) = await _server.Post("/Projects/Add", request);
+            var (status, body) = await _server.Post("/Projects/Add", Request(user.U_Id, company.COMP_Id, purchaseOrder: purchaseOrder));
 
             Assert.Equal(200, status);
-            var added = body.GetProperty("data").EnumerateArray().Single(p => p.GetProperty("purchaseOrder").GetString() == ((dynamic)request).PurchaseOrder);
+            var added = body.GetProperty("data").EnumerateArray().Single(p => p.GetProperty("purchaseOrder").GetString() == purchaseOrder);
             Assert.Equal(7, added.GetProperty("sponsor").GetInt32());
             Assert.Equal("customer", added.GetProperty("type").GetString());
         }
