@@ -13,7 +13,7 @@ namespace LicencesManagementServer.StandIn
     {
         public static void Main(string[] args)
         {
-            Build(args, out string token).Run();
+            Build(args, out _).Run();
         }
 
         /// <summary>

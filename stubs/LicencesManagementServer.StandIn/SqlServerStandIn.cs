@@ -23,9 +23,10 @@ namespace LicencesManagementServer.StandIn
 
         public static void Use(string connectionString)
         {
+            var interceptors = new IInterceptor[] { new TSqlFunctions(), new CurrentDatabaseNames() };
             LicenceManagementContext.ConfigureDatabase = optionsBuilder => optionsBuilder
                 .UseSqlite(connectionString)
-                .AddInterceptors(new TSqlFunctions(), new CurrentDatabaseNames());
+                .AddInterceptors(interceptors);
         }
 
         /// <summary>
@@ -50,23 +51,19 @@ namespace LicencesManagementServer.StandIn
         }
 
         /// <summary>
-        /// GETDATE, YEAR, MONTH and DATEFROMPARTS, registered on every connection that opens.
+        /// GETDATE, YEAR, MONTH and DATEFROMPARTS, given to each connection that EF Core creates;
+        /// the connection registers them again whenever it opens.
         /// </summary>
         private class TSqlFunctions : DbConnectionInterceptor
         {
-            public override void ConnectionOpened(DbConnection connection, ConnectionEndEventData eventData)
+            public override DbConnection ConnectionCreated(ConnectionCreatedEventData eventData, DbConnection result)
             {
-                var sqlite = (SqliteConnection)connection;
+                var sqlite = (SqliteConnection)result;
                 sqlite.CreateFunction("GETDATE", () => DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture), false);
                 sqlite.CreateFunction("YEAR", (string date) => ParseDate(date).Year, true);
                 sqlite.CreateFunction("MONTH", (string date) => ParseDate(date).Month, true);
                 sqlite.CreateFunction("DATEFROMPARTS", (int year, int month, int day) => new DateTime(year, month, day).ToString(DateFormat, CultureInfo.InvariantCulture), true);
-            }
-
-            public override Task ConnectionOpenedAsync(DbConnection connection, ConnectionEndEventData eventData, CancellationToken cancellationToken = default)
-            {
-                ConnectionOpened(connection, eventData);
-                return Task.CompletedTask;
+                return result;
             }
         }
 
