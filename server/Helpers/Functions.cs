@@ -29,7 +29,7 @@ namespace LicencesManagementServer.Helpers
 
         public static object GetAllLicences()
         {
-            LicenceManagementContext db = new LicenceManagementContext();
+            using LicenceManagementContext db = new LicenceManagementContext();
 
             // Ordering runs in SQL. ToList then loads every licence before the projection, so the
             // Select runs in memory. The newest end date comes first.
@@ -60,7 +60,7 @@ namespace LicencesManagementServer.Helpers
 
         public static object GetSoftwares()
         {
-            LicenceManagementContext db = new LicenceManagementContext();
+            using LicenceManagementContext db = new LicenceManagementContext();
 
             try
             {
@@ -75,15 +75,14 @@ namespace LicencesManagementServer.Helpers
             }
             catch (Exception ex)
             {
-                // Any failure returns an empty list, so callers cannot tell a failed query from a
-                // table with no rows.
-                return new List<Object>();
+                // A failure reaches the caller, so it is not taken for a table with no rows.
+                throw;
             }          
         }
 
         public static object GetCompanies()
         {
-            LicenceManagementContext db = new LicenceManagementContext();
+            using LicenceManagementContext db = new LicenceManagementContext();
 
             try
             {
@@ -102,14 +101,14 @@ namespace LicencesManagementServer.Helpers
             }
             catch (Exception ex)
             {
-                // Failures collapse to an empty list, the same as no companies.
-                return new List<Object>();
+                // A failure reaches the caller, so it is not taken for a table with no rows.
+                throw;
             }
         }
 
         public static object GetUsers()
         {
-            LicenceManagementContext db = new LicenceManagementContext();
+            using LicenceManagementContext db = new LicenceManagementContext();
 
             try
             {
@@ -131,14 +130,14 @@ namespace LicencesManagementServer.Helpers
             }
             catch
             {
-                // Failures collapse to an empty list, the same as no users.
-                return new List<Object>();
+                // A failure reaches the caller, so it is not taken for a table with no rows.
+                throw;
             }
         }
 
         public static object GetSoftwaresVersions()
         {
-            LicenceManagementContext db = new LicenceManagementContext();
+            using LicenceManagementContext db = new LicenceManagementContext();
 
             try
             {
@@ -153,17 +152,16 @@ namespace LicencesManagementServer.Helpers
             }
             catch
             {
-                // Failures collapse to an empty list, the same as no versions.
-                return new List<Object>();
+                // A failure reaches the caller, so it is not taken for a table with no rows.
+                throw;
             }
         }
 
         public static object GetProjects()
         {
-            LicenceManagementContext db = new LicenceManagementContext();
+            using LicenceManagementContext db = new LicenceManagementContext();
 
-            // This has no try/catch, so database errors reach the caller. GetSoftwares,
-            // GetCompanies, GetUsers and GetSoftwaresVersions return an empty list instead.
+            // This has no try/catch; database errors reach the caller, as in the other helpers.
             var query = db.Projects.Select(co => new
             {
                 id = co.PROJ_Id,
@@ -188,7 +186,7 @@ namespace LicencesManagementServer.Helpers
 
         public static object GetMaintenance()
         {
-            LicenceManagementContext db = new LicenceManagementContext();
+            using LicenceManagementContext db = new LicenceManagementContext();
 
             // Only projects with the maintenance flag set to true are returned. Rows where the
             // flag is false are excluded. The shape matches GetProjects but leaves out type and
@@ -215,7 +213,7 @@ namespace LicencesManagementServer.Helpers
 
         public static object GetAllKpis()
         {
-            LicenceManagementContext db = new LicenceManagementContext();
+            using LicenceManagementContext db = new LicenceManagementContext();
 
             // Every subquery skips the excluded company and counts only licences whose
             // activated-licence link is NULL. BETWEEN is inclusive at both ends, so a licence

@@ -39,11 +39,12 @@ namespace LicencesManagementServer.Models
 
 
         /// <summary>
-        /// Projects starts empty so items can be added without a null check.
+        /// Projects and Users start empty so items can be added without a null check.
         /// </summary>
         public Companies()
         {
             Projects = new HashSet<Projects>();
+            Users = new HashSet<Users>();
         }
 
     }

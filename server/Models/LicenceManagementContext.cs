@@ -26,11 +26,14 @@ namespace LicencesManagementServer.Models
 
 
         /// <summary>
-        /// Runs for every instance and points it at SQL Server, whichever constructor was used.
+        /// Points an instance at SQL Server unless options given to its constructor already did.
         /// </summary>
         protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
         {
-            ConfigureDatabase(optionsBuilder);
+            if (!optionsBuilder.IsConfigured)
+            {
+                ConfigureDatabase(optionsBuilder);
+            }
         }
 
         /// <summary>
