@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Data.Entity.Infrastructure;
+using DbUpdateException = Microsoft.EntityFrameworkCore.DbUpdateException;
 using System.Globalization;
 using System.Linq;
 using System.Net.Mail;
@@ -47,7 +48,7 @@ namespace LicencesManagementServer.Controllers
             DateTime parsedActivationDate = DateTime.Now;
             DateTime parsedEndDate = DateTime.Now;
 
-            LicenceManagementContext context = new LicenceManagementContext();
+            using LicenceManagementContext context = new LicenceManagementContext();
 
             Projects project;
             Users user;
@@ -111,7 +112,7 @@ namespace LicencesManagementServer.Controllers
                         }
                         catch (Exception)
                         {
-                            errors.Add("ActivationDate", new List<string> { "Date format is incorrect." });
+                            errors["ActivationDate"] = new List<string> { "Date format is incorrect." };
                         }
                         try
                         {
@@ -119,12 +120,11 @@ namespace LicencesManagementServer.Controllers
                         }
                         catch (Exception)
                         {
-                            errors.Add("EndDate", new List<string> { "Date format is incorrect." });
+                            errors["EndDate"] = new List<string> { "Date format is incorrect." };
                         }
                     }
-                    // The realigned dates are saved here, before the user, project and software
-                    // checks below. They stay stored even when the request ends with a 422.
-                    context.SaveChangesAsync().Wait();
+                    // The realigned dates are saved with the new licence, so a request that ends
+                    // with a 422 leaves them as they were.
                 }
             }
 
@@ -137,7 +137,7 @@ namespace LicencesManagementServer.Controllers
             }
             catch (Exception)
             {
-                errors.Add("ActivationDate", new List<string> { "Date format is incorrect." });
+                errors["ActivationDate"] = new List<string> { "Date format is incorrect." };
             }
             try
             {
@@ -145,7 +145,7 @@ namespace LicencesManagementServer.Controllers
             }
             catch (Exception)
             {
-                errors.Add("EndDate", new List<string> { "Date format is incorrect." });
+                errors["EndDate"] = new List<string> { "Date format is incorrect." };
             }
             // The three user references are required only for an "Activate" change. For other
             // change types, unknown or null user ids pass through and are stored as given.
@@ -233,9 +233,9 @@ namespace LicencesManagementServer.Controllers
                 context.Licences.Add(licence);
                 // This save runs the insert, and the second save has nothing left to write. A
                 // DbUpdateException from it becomes the 500 response below.
-                context.SaveChangesAsync().Wait();
+                context.SaveChangesAsync().GetAwaiter().GetResult();
 
-                context.SaveChangesAsync().Wait();
+                context.SaveChangesAsync().GetAwaiter().GetResult();
 
                 // On success the response carries the whole licence list instead of only the new
                 // row, so clients can replace their full table.
@@ -285,7 +285,7 @@ namespace LicencesManagementServer.Controllers
             DateTime parsedActivationDate = DateTime.Now;
             DateTime parsedEndDate = DateTime.Now;
 
-            LicenceManagementContext context = new LicenceManagementContext();
+            using LicenceManagementContext context = new LicenceManagementContext();
 
             Projects project;
             Users user;
@@ -302,11 +302,17 @@ namespace LicencesManagementServer.Controllers
             {
                 errors.Add("Not possible", new List<string> { "Not possible to extend." });
             }
-            // The floating licences are found through the project of the licence being extended.
-            // They are moved to the requested project and given the new dates, so extending into
-            // another project carries them along.
+            // As in Add and Update, only the floating server carries the floating licences. They
+            // are found through the project of the server being extended, moved to the requested
+            // project and given the new dates, so extending into another project carries them
+            // along.
             var currentLicence = context.Licences.FirstOrDefault(l => l.LIC_Id == id);
-            var otherLicences = context.Licences.Where(l => l.LIC_PROJ_id == currentLicence.LIC_PROJ_id && l.LIC_licence_type == "Floating" && l.SoftwareVersions.Software.SOFT_name != "License Floating Server").ToList();
+            if (currentLicence == null)
+            {
+                errors.Add("Licence", new List<string> { "Licence doesn't exist." });
+            }
+            bool extendsFloatingServer = currentLicence != null && context.Softwares.Any(s => s.SOFT_Id == softwareId && s.SOFT_name == "License Floating Server");
+            var otherLicences = !extendsFloatingServer ? new List<Licences>() : context.Licences.Where(l => l.LIC_PROJ_id == currentLicence.LIC_PROJ_id && l.LIC_licence_type == "Floating" && l.SoftwareVersions.Software.SOFT_name != "License Floating Server").ToList();
             foreach (var floatLicence in otherLicences)
             {
                 try
@@ -315,7 +321,7 @@ namespace LicencesManagementServer.Controllers
                 }
                 catch(Exception)
                 {
-                    errors.Add("ActivationDate", new List<string> { "Date format is incorrect." });
+                    errors["ActivationDate"] = new List<string> { "Date format is incorrect." };
                 }
                 try
                 {
@@ -323,7 +329,7 @@ namespace LicencesManagementServer.Controllers
                 }
                 catch(Exception)
                 {
-                    errors.Add("EndDate", new List<string> { "Date format is incorrect." });
+                    errors["EndDate"] = new List<string> { "Date format is incorrect." };
                 }
                 try
                 {
@@ -335,9 +341,8 @@ namespace LicencesManagementServer.Controllers
                 }
 
             }
-            // As in Add, this realignment is saved before validation runs, and it stays stored
-            // even if the request ends with a 422.
-            context.SaveChangesAsync().Wait();
+            // As in Add, this realignment is saved with the new licence, only once validation
+            // has passed.
 
             try
             {
@@ -345,7 +350,7 @@ namespace LicencesManagementServer.Controllers
             }
             catch (Exception)
             {
-                errors.Add("ActivationDate", new List<string> { "Date format is incorrect." });
+                errors["ActivationDate"] = new List<string> { "Date format is incorrect." };
             }
             try
             {
@@ -353,7 +358,7 @@ namespace LicencesManagementServer.Controllers
             }
             catch (Exception)
             {
-                errors.Add("EndDate", new List<string> { "Date format is incorrect." });
+                errors["EndDate"] = new List<string> { "Date format is incorrect." };
             }
             // Here the user references are enforced only for an "Extend" change.
             user = context.Users.Where(c => c.U_Id.Equals(activatedUserId)).FirstOrDefault();
@@ -431,7 +436,7 @@ namespace LicencesManagementServer.Controllers
                 context.Licences.Add(licence);
                 // The insert must be saved first, because the key generated by the store is only
                 // present in LIC_Id after SaveChanges.
-                context.SaveChangesAsync().Wait();
+                context.SaveChangesAsync().GetAwaiter().GetResult();
 
                 int licenceId = licence.LIC_Id;
 
@@ -478,7 +483,7 @@ namespace LicencesManagementServer.Controllers
                 update.LIC_activated_licence_id = licenceId;
 
                 // One save commits the re-pointing of all chain members together.
-                context.SaveChangesAsync().Wait();
+                context.SaveChangesAsync().GetAwaiter().GetResult();
 
                 return StatusCode(StatusCodes.Status200OK, new SuccessResponse<object>(Functions.GetAllLicences()));
 
@@ -498,7 +503,7 @@ namespace LicencesManagementServer.Controllers
         public object Update(LicenceUpdateRequest p_Request)
         {
             // Update is a partial overwrite. A null reference, a zero or negative number, or an
-            // empty date string keeps the stored value. LicenceAlert, training and
+            // empty or null date string keeps the stored value. LicenceAlert, training and
             // ActivateLicenceId are always replaced.
             int id = p_Request.Id;
             int? projectId = p_Request.ProjectId;
@@ -523,7 +528,7 @@ namespace LicencesManagementServer.Controllers
             DateTime parsedActivationDate = DateTime.Now;
             DateTime parsedEndDate = DateTime.Now;
 
-            LicenceManagementContext context = new LicenceManagementContext();
+            using LicenceManagementContext context = new LicenceManagementContext();
 
             Projects project;
             Users user;
@@ -549,28 +554,30 @@ namespace LicencesManagementServer.Controllers
                 List<Licences> otherLicences = context.Licences.Where(l => l.LIC_PROJ_id == projectId && l.LIC_licence_type == "Floating" && l.SoftwareVersions.Software.SOFT_name != "License Floating Server").ToList();
                 foreach (Licences floatLicence in otherLicences)
                 {
+                    // An empty date keeps each licence's own date, as it keeps the server's below.
                     try
                     {
-                        floatLicence.LIC_activation_date = DateTime.Parse(activationDate);
+                        floatLicence.LIC_activation_date = !string.IsNullOrEmpty(activationDate) ? DateTime.Parse(activationDate) : floatLicence.LIC_activation_date;
                     }
                     catch (Exception)
                     {
-                        errors.Add("ActivationDate", new List<string> { "Date format is incorrect." });
+                        errors["ActivationDate"] = new List<string> { "Date format is incorrect." };
                     }
                     try
                     {
-                        floatLicence.LIC_end_date = DateTime.Parse(endDate);
+                        floatLicence.LIC_end_date = !string.IsNullOrEmpty(endDate) ? DateTime.Parse(endDate) : floatLicence.LIC_end_date;
                     }
                     catch (Exception)
                     {
-                        errors.Add("EndDate", new List<string> { "Date format is incorrect." });
+                        errors["EndDate"] = new List<string> { "Date format is incorrect." };
                     }
                 }
-                context.SaveChangesAsync().Wait();
+                // The realigned dates are saved with the licence below, once validation has
+                // passed.
             }
-            // An empty date string means "keep the stored date". The same test is repeated when
-            // the value is assigned below.
-            if (activationDate.ToString() != "")
+            // A null or empty date string means "keep the stored date". The same test is
+            // repeated when the value is assigned below.
+            if (!string.IsNullOrEmpty(activationDate))
             {
                 try
                 {
@@ -578,10 +585,10 @@ namespace LicencesManagementServer.Controllers
                 }
                 catch (Exception)
                 {
-                    errors.Add("ActivationDate", new List<string> { "Date format is incorrect." });
+                    errors["ActivationDate"] = new List<string> { "Date format is incorrect." };
                 }
             }
-            if (endDate.ToString() != "")
+            if (!string.IsNullOrEmpty(endDate))
             {
                 try
                 {
@@ -589,7 +596,7 @@ namespace LicencesManagementServer.Controllers
                 }
                 catch (Exception)
                 {
-                    errors.Add("EndDate", new List<string> { "Date format is incorrect." });
+                    errors["EndDate"] = new List<string> { "Date format is incorrect." };
                 }
             }
             // A comparison with a null int? is false, so a missing user id skips the existence
@@ -658,8 +665,8 @@ namespace LicencesManagementServer.Controllers
                 licence.LIC_comments = comments != null ? comments : licence.LIC_comments;
                 licence.LIC_pc_id = pcId != null ? pcId : licence.LIC_pc_id;
                 licence.LIC_licence_type = licenceType != null ? licenceType : licence.LIC_licence_type;
-                licence.LIC_activation_date = activationDate.ToString() != "" ? parsedActivationDate : licence.LIC_activation_date;
-                licence.LIC_end_date = endDate.ToString() != "" ? parsedEndDate : licence.LIC_end_date;
+                licence.LIC_activation_date = !string.IsNullOrEmpty(activationDate) ? parsedActivationDate : licence.LIC_activation_date;
+                licence.LIC_end_date = !string.IsNullOrEmpty(endDate) ? parsedEndDate : licence.LIC_end_date;
                 licence.LIC_port = port > 0 ? port : licence.LIC_port;
                 licence.LIC_server = server != null ? server : licence.LIC_server;
                 licence.LIC_float_licences_number = floatLicencesNumber > 0 ? floatLicencesNumber : licence.LIC_float_licences_number;
@@ -667,17 +674,16 @@ namespace LicencesManagementServer.Controllers
                 licence.LIC_training = training;
 
                 DateTime Time1 = DateTime.Now; 
-                // The creation date is reset to the time of every edit, so it holds the last
-                // change, not the first insert.
-                licence.LIC_Creation_Date = Time1;
+                // The creation date is kept; only a row that has none gets the time of this edit.
+                licence.LIC_Creation_Date ??= Time1;
 
                 // Always assigned, so an update sent without ActivateLicenceId makes this row a
                 // chain head again.
                 licence.LIC_activated_licence_id = activateLicenceId;
 
-                context.SaveChangesAsync().Wait();
+                context.SaveChangesAsync().GetAwaiter().GetResult();
 
-                context.SaveChangesAsync().Wait();
+                context.SaveChangesAsync().GetAwaiter().GetResult();
 
                 return StatusCode(StatusCodes.Status200OK, new SuccessResponse<object>(Functions.GetAllLicences()));
 

@@ -22,7 +22,7 @@ namespace LicencesManagementServer.Controllers
         [Authorize()]
         public Object Add(RequestsData.ProjectAddRequest p_Request)
         {
-            var _ProjectDB = new LicenceManagementContext();
+            using var _ProjectDB = new LicenceManagementContext();
 
             string name = p_Request.Name;
             string purchaseOrder = p_Request.PurchaseOrder;
@@ -48,13 +48,12 @@ namespace LicencesManagementServer.Controllers
             DateTime? maintenanceDateStart = null;
             DateTime? maintenanceDateEnd = null;
 
-            // An empty string leaves the maintenance date null; a null string would reach
-            // DateTime.Parse and throw.
-            if (maintenanceStartDateString != "")
+            // An empty or null string leaves the maintenance date null.
+            if (!string.IsNullOrEmpty(maintenanceStartDateString))
             {
                 maintenanceDateStart = DateTime.Parse(maintenanceStartDateString);
             }
-            if (maintenanceEndDateString != "")
+            if (!string.IsNullOrEmpty(maintenanceEndDateString))
             {
                 maintenanceDateEnd = DateTime.Parse(maintenanceEndDateString);
             }
@@ -89,9 +88,9 @@ namespace LicencesManagementServer.Controllers
                 _Response.Add("PurchaseOrder", new List<string>() { "Purchase order already exists." });
             }
 
-            // End date is optional: when empty it stays default(DateTime) and is not written to
-            // the project.
-            if (endDateString != "")
+            // End date is optional: when empty or null it stays default(DateTime) and is not
+            // written to the project.
+            if (!string.IsNullOrEmpty(endDateString))
             {
                 endDate = DateTime.Parse(endDateString);
 
@@ -134,7 +133,7 @@ namespace LicencesManagementServer.Controllers
                 project.PROJ_purchase_order = purchaseOrder;
                 project.PROJ_start_date = startDate;
 
-                if (endDateString != "")
+                if (!string.IsNullOrEmpty(endDateString))
                 {
                     project.PROJ_end_date = endDate;
                 }
@@ -157,13 +156,13 @@ namespace LicencesManagementServer.Controllers
 
                 _ProjectDB.Projects.Add(project);
                 // Blocks on the async save so a DbUpdateException surfaces in the catch below.
-                _ProjectDB.SaveChangesAsync().Wait();
+                _ProjectDB.SaveChangesAsync().GetAwaiter().GetResult();
 
 
                 // Returns the full project list so the client can refresh without another call.
                 return StatusCode(StatusCodes.Status200OK, new ReadResponse<Object>(Functions.GetProjects()));
             }
-            catch (System.Data.Entity.Infrastructure.DbUpdateException e)
+            catch (Microsoft.EntityFrameworkCore.DbUpdateException e)
             {
                 return StatusCode(StatusCodes.Status500InternalServerError, new SuccessResponse<List<string>>(new List<string>() { "Error al guardar los datos" }));
             }
@@ -177,7 +176,7 @@ namespace LicencesManagementServer.Controllers
         [Authorize()]
         public Object Update(RequestsData.ProjectUpdateRequest p_Request)
         {
-            var _ProjectDB = new LicenceManagementContext();
+            using var _ProjectDB = new LicenceManagementContext();
 
             string name = p_Request.Name;
             string purchaseOrder = p_Request.PurchaseOrder;
@@ -203,11 +202,11 @@ namespace LicencesManagementServer.Controllers
             DateTime? maintenanceDateStart = null;
             DateTime? maintenanceDateEnd = null;
 
-            if (maintenanceStartDateString != "")
+            if (!string.IsNullOrEmpty(maintenanceStartDateString))
             {
                 maintenanceDateStart = DateTime.Parse(maintenanceStartDateString);
             }
-            if (maintenanceEndDateString != "")
+            if (!string.IsNullOrEmpty(maintenanceEndDateString))
             {
                 maintenanceDateEnd = DateTime.Parse(maintenanceEndDateString);
             }
@@ -260,7 +259,7 @@ namespace LicencesManagementServer.Controllers
 
 
 
-            if (endDateString != "")
+            if (!string.IsNullOrEmpty(endDateString))
             {
                 endDate = DateTime.Parse(endDateString);
 
@@ -286,19 +285,18 @@ namespace LicencesManagementServer.Controllers
                 _Response.Add("MaintenanceEndDate", new List<string>() { "The maintenance dates are invalid." });
             }
 
-            // This saves the floating-server licence count before the 422 check below, so it is
-            // committed even when the rest of the update is rejected.
-            if (numberOfLicences != null && numberOfLicences != 0)
+            // A positive floating-server licence count is saved with the project below, so it is
+            // left as it was when the update is rejected.
+            if (numberOfLicences != null && numberOfLicences > 0)
             {
 
-                // Matches only licences of this project whose software is named exactly "License
-                // Floating Server".
-                var floatSServerLicence = _ProjectDB.Licences.Include(l => l.SoftwareVersions.Software).Where(l => l.LIC_PROJ_id == id && l.SoftwareVersions.Software.SOFT_name == "License Floating Server").FirstOrDefault();
+                // Matches only the current licence (not an extended one) of this project whose
+                // software is named exactly "License Floating Server".
+                var floatSServerLicence = _ProjectDB.Licences.Include(l => l.SoftwareVersions.Software).Where(l => l.LIC_PROJ_id == id && l.SoftwareVersions.Software.SOFT_name == "License Floating Server" && l.LIC_activated_licence_id == null).FirstOrDefault();
 
                 if (floatSServerLicence != null)
                 {
                     floatSServerLicence.LIC_float_licences_number = numberOfLicences;
-                    _ProjectDB.SaveChangesAsync().Wait();
                 }
             }
 
@@ -312,8 +310,9 @@ namespace LicencesManagementServer.Controllers
                 projectIdSearch.PROJ_name = name != null ? name : projectIdSearch.PROJ_name;
                 projectIdSearch.PROJ_purchase_order = purchaseOrder != null ? purchaseOrder : projectIdSearch.PROJ_purchase_order;
                 projectIdSearch.PROJ_start_date = startDateString != null ? startDate : projectIdSearch.PROJ_start_date;
-                // An empty end date leaves the project without one, as Add does.
-                projectIdSearch.PROJ_end_date = endDateString != "" ? endDate : null;
+                // A null end date keeps the stored one; an empty one leaves the project without
+                // one, as Add does.
+                projectIdSearch.PROJ_end_date = endDateString == null ? projectIdSearch.PROJ_end_date : endDateString != "" ? endDate : null;
                 projectIdSearch.PROJ_U_id = userId > 0 ? userId : projectIdSearch.PROJ_U_id;
                 projectIdSearch.PROJ_COMP_id = companyId > 0 ? companyId : projectIdSearch.PROJ_COMP_id;
                 projectIdSearch.Companies = companyId > 0 ? company : projectIdSearch.Companies;
@@ -328,13 +327,13 @@ namespace LicencesManagementServer.Controllers
                 // Null or non-positive counts keep the stored number, e.g. 0 leaves 12 as 12.
                 projectIdSearch.PROJ_number_of_licences = numberOfLicences > 0 ? numberOfLicences : projectIdSearch.PROJ_number_of_licences;
 
-                _ProjectDB.SaveChangesAsync().Wait();
+                _ProjectDB.SaveChangesAsync().GetAwaiter().GetResult();
 
                 // Returns projects and all licences, since the licence count above may have
                 // changed.
                 return StatusCode(StatusCodes.Status200OK, new ReadResponse<Object, Object>(Functions.GetProjects(), Functions.GetAllLicences()));
             }
-            catch (System.Data.Entity.Infrastructure.DbUpdateException e)
+            catch (Microsoft.EntityFrameworkCore.DbUpdateException e)
             {
                 return StatusCode(StatusCodes.Status500InternalServerError, new SuccessResponse<List<string>>(new List<string>() { "Error al guardar los datos" }));
             }

@@ -101,6 +101,9 @@ namespace LicencesManagementServer.Tests
         {
             var floating = Floating();
 
+            Assert.Equal(422, (await _server.Post("/Licences/Add", Request(true, "2026-02-01", "not a date"))).Status);
+            Assert.Equal(new DateTime(2025, 1, 1), Stored(floating.LIC_Id).LIC_activation_date);
+
             Assert.Equal(200, (await _server.Post("/Licences/Add", Request(true, "2026-02-01", "2027-02-01"))).Status);
             Assert.Equal(new DateTime(2026, 2, 1), Stored(floating.LIC_Id).LIC_activation_date);
             Assert.Equal(new DateTime(2027, 2, 1), Stored(floating.LIC_Id).LIC_end_date);
@@ -111,16 +114,22 @@ namespace LicencesManagementServer.Tests
         [Fact]
         public async Task AddExtendPointsTheExtendedChainAtTheNewLicenceAndMovesTheFloatingLicences()
         {
-            var extended = TestData.Licence(_project.PROJ_Id, _rtmVersion.SV_id, new DateTime(2025, 1, 1), new DateTime(2025, 12, 31), "Node-locked");
-            var older = TestData.Licence(_project.PROJ_Id, _rtmVersion.SV_id, new DateTime(2024, 1, 1), new DateTime(2024, 12, 31), "Node-locked");
+            var extended = TestData.Licence(_project.PROJ_Id, _serverVersion.SV_id, new DateTime(2025, 1, 1), new DateTime(2025, 12, 31), "Server");
+            var older = TestData.Licence(_project.PROJ_Id, _serverVersion.SV_id, new DateTime(2024, 1, 1), new DateTime(2024, 12, 31), "Server");
             using (var db = new LicenceManagementContext())
             {
                 db.Licences.Find(older.LIC_Id).LIC_activated_licence_id = extended.LIC_Id;
                 db.SaveChanges();
             }
             var floating = Floating();
+            Floating();
 
-            var (status, body) = await _server.Post("/Licences/AddExtend", Request(false, "2026-01-01", "2026-12-31", "Extend", extended.LIC_Id));
+            Assert.Equal(422, (await _server.Post("/Licences/AddExtend", Request(true, "2026-01-01", "not a date", "Extend", extended.LIC_Id))).Status);
+            Assert.Equal(422, (await _server.Post("/Licences/AddExtend", Request(true, "2026-01-01", "2026-12-31", "Extend", extended.LIC_Id, projectId: 999999))).Status);
+            Assert.Equal(new DateTime(2025, 1, 1), Stored(floating.LIC_Id).LIC_activation_date);
+            Assert.Equal(_project.PROJ_Id, Stored(floating.LIC_Id).LIC_PROJ_id);
+
+            var (status, body) = await _server.Post("/Licences/AddExtend", Request(true, "2026-01-01", "2026-12-31", "Extend", extended.LIC_Id));
 
             Assert.Equal(200, status);
             var added = Newest(body);
@@ -132,11 +141,25 @@ namespace LicencesManagementServer.Tests
         }
 
         [Fact]
+        public async Task AddExtendOfAnOrdinaryLicenceLeavesTheFloatingLicencesAndOfAnUnknownOneAnswers422()
+        {
+            var nodeLocked = TestData.Licence(_project.PROJ_Id, _rtmVersion.SV_id, new DateTime(2025, 1, 1), new DateTime(2025, 12, 31), "Node-locked");
+            var floating = Floating();
+
+            Assert.Equal(200, (await _server.Post("/Licences/AddExtend", Request(false, "2026-01-01", "2026-12-31", "Extend", nodeLocked.LIC_Id))).Status);
+            Assert.Equal(new DateTime(2025, 12, 31), Stored(floating.LIC_Id).LIC_end_date);
+
+            var (status, body) = await _server.Post("/Licences/AddExtend", Request(false, "2026-01-01", "2026-12-31", "Extend", 999999));
+            Assert.Equal(422, status);
+            Assert.True(body.GetProperty("errors").TryGetProperty("Licence", out _));
+        }
+
+        [Fact]
         public async Task UpdateOverwritesOnlyTheFieldsItIsGiven()
         {
             var licence = TestData.Licence(_project.PROJ_Id, _rtmVersion.SV_id, new DateTime(2025, 1, 1), new DateTime(2025, 12, 31), "Node-locked");
 
-            var (status, _) = await _server.Post("/Licences/Update", Request(false, "", "2026-06-30", id: licence.LIC_Id, comments: "Renewed", projectId: 0));
+            var (status, _) = await _server.Post("/Licences/Update", Request(false, null, "2026-06-30", id: licence.LIC_Id, comments: "Renewed", projectId: 0));
 
             Assert.Equal(200, status);
             var updated = Stored(licence.LIC_Id);
@@ -152,11 +175,20 @@ namespace LicencesManagementServer.Tests
         {
             var server = TestData.Licence(_project.PROJ_Id, _serverVersion.SV_id, new DateTime(2025, 1, 1), new DateTime(2025, 12, 31), "Server");
             var floating = Floating();
+            Floating();
+
+            Assert.Equal(422, (await _server.Post("/Licences/Update", Request(true, "2026-04-01", "not a date", id: server.LIC_Id))).Status);
+            Assert.Equal(new DateTime(2025, 1, 1), Stored(floating.LIC_Id).LIC_activation_date);
 
             Assert.Equal(200, (await _server.Post("/Licences/Update", Request(true, "2026-04-01", "2027-04-01", id: server.LIC_Id))).Status);
 
             Assert.Equal(new DateTime(2026, 4, 1), Stored(floating.LIC_Id).LIC_activation_date);
             Assert.Equal(new DateTime(2027, 4, 1), Stored(floating.LIC_Id).LIC_end_date);
+
+            // An empty date keeps the stored one, on the server and on each floating licence.
+            Assert.Equal(200, (await _server.Post("/Licences/Update", Request(true, "", "2028-04-01", id: server.LIC_Id))).Status);
+            Assert.Equal(new DateTime(2026, 4, 1), Stored(floating.LIC_Id).LIC_activation_date);
+            Assert.Equal(new DateTime(2028, 4, 1), Stored(floating.LIC_Id).LIC_end_date);
         }
 
         [Fact]

@@ -51,6 +51,9 @@ namespace LicencesManagementServer.Tests
             var added = body.GetProperty("data").EnumerateArray().Single(p => p.GetProperty("purchaseOrder").GetString() == purchaseOrder);
             Assert.Equal(7, added.GetProperty("sponsor").GetInt32());
             Assert.Equal("customer", added.GetProperty("type").GetString());
+
+            // The end and maintenance dates are optional and may be left out.
+            Assert.Equal(200, (await _server.Post("/Projects/Add", Request(user.U_Id, company.COMP_Id, endDate: null, maintenanceStart: null, maintenanceEnd: null))).Status);
         }
 
         [Fact]
@@ -93,7 +96,21 @@ namespace LicencesManagementServer.Tests
             var user = TestData.User(company.COMP_Id);
             var project = TestData.Project(company.COMP_Id, user.U_Id);
             var server = TestData.Version(TestData.Software("License Floating Server").SOFT_Id);
+            var extended = TestData.Licence(project.PROJ_Id, server.SV_id, DateTime.Today.AddYears(-1), DateTime.Today, floatLicences: 2);
             var licence = TestData.Licence(project.PROJ_Id, server.SV_id, DateTime.Today, DateTime.Today.AddYears(1), floatLicences: 2);
+            using (var db = new LicenceManagementContext())
+            {
+                db.Licences.Find(extended.LIC_Id).LIC_activated_licence_id = licence.LIC_Id;
+                db.SaveChanges();
+            }
+
+            // A rejected update and a negative count leave the licences as they were.
+            Assert.Equal(422, (await _server.Post("/Projects/Update", Request(0, 999999, project.PROJ_Id, project.PROJ_purchase_order, project.PROJ_Code, numberOfLicences: 5))).Status);
+            Assert.Equal(200, (await _server.Post("/Projects/Update", Request(0, 0, project.PROJ_Id, project.PROJ_purchase_order, project.PROJ_Code, numberOfLicences: -3))).Status);
+            using (var db = new LicenceManagementContext())
+            {
+                Assert.Equal(2, db.Licences.Find(licence.LIC_Id).LIC_float_licences_number);
+            }
 
             var (status, body) = await _server.Post("/Projects/Update", Request(0, 0, project.PROJ_Id, project.PROJ_purchase_order, project.PROJ_Code, endDate: "", numberOfLicences: 12));
 
@@ -104,6 +121,10 @@ namespace LicencesManagementServer.Tests
             Assert.Equal(12, updated.GetProperty("numberOfLicences").GetInt32());
             var floating = body.GetProperty("data2").EnumerateArray().Single(l => l.GetProperty("id").GetInt32() == licence.LIC_Id);
             Assert.Equal(12, floating.GetProperty("floatLicencesNumber").GetInt32());
+            Assert.Equal(2, body.GetProperty("data2").EnumerateArray().Single(l => l.GetProperty("id").GetInt32() == extended.LIC_Id).GetProperty("floatLicencesNumber").GetInt32());
+
+            // The end and maintenance dates may be left out here too.
+            Assert.Equal(200, (await _server.Post("/Projects/Update", Request(0, 0, project.PROJ_Id, project.PROJ_purchase_order, project.PROJ_Code, endDate: null, maintenanceStart: null, maintenanceEnd: null))).Status);
         }
 
         [Fact]
