@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.Entity.Infrastructure;
+using DbUpdateException = Microsoft.EntityFrameworkCore.DbUpdateException;
 using System.IO;
 using System.Linq;
 using LicencesManagementServer.Controllers.RequestsData;
@@ -36,7 +37,7 @@ namespace LicencesManagementServer.Controllers
         [HttpPost]
         public dynamic Add(CompanyAddRequest p_Request)
         {
-            LicenceManagementContext DBcontext = new LicenceManagementContext();
+            using LicenceManagementContext DBcontext = new LicenceManagementContext();
 
             string image       = p_Request.Img;
             string name        = p_Request.Name;
@@ -46,8 +47,10 @@ namespace LicencesManagementServer.Controllers
             // Companies created here are always of type "customer".
             const string type  = "customer";
 
-            // The image is written before validation runs, so a request rejected with 422 still
-            // leaves its file on disk.
+            // The image is decoded here and written only once validation has passed, so a request
+            // rejected with 422 leaves no file on disk.
+            string path = null;
+            Byte[] bytes = null;
             if (image == "" || image == null)
             {
                 // With no upload the company gets the shared default image and nothing is written
@@ -59,15 +62,14 @@ namespace LicencesManagementServer.Controllers
                 // The file name is the company name plus the current time with spaces, slashes and
                 // colons stripped, so two uploads for one company in the same second write to the
                 // same file.
-                var path     = "../server/wwwroot/img/" + ImageFileName(name + DateTime.Now.ToString().Replace(" ", "").Replace("/", "").Replace(":", "")) + ".png";
+                path         = "../server/wwwroot/img/" + ImageFileName(name + DateTime.Now.ToString().Replace(" ", "").Replace("/", "").Replace(":", "")) + ".png";
                 // Expects a data URL such as "data:image/png;base64,AAAA"; text without a comma
                 // makes index 1 throw here, before the try block, so the error is not turned into
                 // a 500 message.
                 var img      = image.Split(",")[1];
                 var datePath = date.ToString().Split(" ")[1];
                 // Invalid base64 throws FormatException at this point, also outside the try block.
-                Byte[] bytes = Convert.FromBase64String(img);
-                System.IO.File.WriteAllBytes(path, bytes);
+                bytes = Convert.FromBase64String(img);
                 // Keeps only the part after "/wwwroot", e.g. "/img/Acme_1.png", which is the path
                 // stored in the database.
                 image = path.Split("/wwwroot")[1];
@@ -105,10 +107,14 @@ namespace LicencesManagementServer.Controllers
                         COMP_type = type
                     };
 
+                    if (bytes != null)
+                    {
+                        System.IO.File.WriteAllBytes(path, bytes);
+                    }
                     DBcontext.Companies.Add(company);
                     // Waits on the save synchronously so that a DbUpdateException reaches the
                     // catch blocks below.
-                    DBcontext.SaveChangesAsync().Wait();
+                    DBcontext.SaveChangesAsync().GetAwaiter().GetResult();
                     // On success the reply holds the full company list rather than just the new
                     // company.
                     return StatusCode(200, new d_HTTPRequestStatus<dynamic>(Functions.GetCompanies()));
@@ -134,7 +140,7 @@ namespace LicencesManagementServer.Controllers
         [Authorize]
         public dynamic Update(CompanyUpdateRequest p_Request)
         {
-            LicenceManagementContext DBcontext = new LicenceManagementContext();
+            using LicenceManagementContext DBcontext = new LicenceManagementContext();
 
             string image = p_Request.Img;
             string name = p_Request.Name;
@@ -145,15 +151,16 @@ namespace LicencesManagementServer.Controllers
 
 
             // Only a new upload starts with "data"; any other non-null value is kept as the
-            // existing stored path.
+            // existing stored path. A new upload is written only once validation has passed.
+            string path = null;
+            Byte[] bytes = null;
             if (image != null && image.StartsWith("data"))
             {
                 var date = new DateTime();
-                var path = "../server/wwwroot/img/" + ImageFileName(name + DateTime.Now.ToString().Replace(" ", "").Replace("/", "").Replace(":", "")) + ".png";
+                path = "../server/wwwroot/img/" + ImageFileName(name + DateTime.Now.ToString().Replace(" ", "").Replace("/", "").Replace(":", "")) + ".png";
                 var img = image.Split(",")[1];
                 var datePath = date.ToString().Split(" ")[1];
-                Byte[] bytes = Convert.FromBase64String(img);
-                System.IO.File.WriteAllBytes(path, bytes);
+                bytes = Convert.FromBase64String(img);
                 image = path.Split("/wwwroot")[1];
             }
 
@@ -191,9 +198,13 @@ namespace LicencesManagementServer.Controllers
                     company.COMP_country = country != null ? country : company.COMP_country;
                     company.COMP_city = city != null ? city : company.COMP_city;
 
+                    if (bytes != null)
+                    {
+                        System.IO.File.WriteAllBytes(path, bytes);
+                    }
                     // Changes go to the entity tracked by this context, so no Update call is
                     // needed before saving.
-                    DBcontext.SaveChangesAsync().Wait();
+                    DBcontext.SaveChangesAsync().GetAwaiter().GetResult();
                     return StatusCode(200, new d_HTTPRequestStatus<dynamic>(Functions.GetCompanies()));
                 }
                 catch (DbUpdateException)

@@ -20,7 +20,7 @@ namespace LicencesManagementServer.Controllers
         {
             // Opens its own context for this request; the project queried below is never used, and
             // the response always comes from Functions.GetMaintenance().
-            var _MaintenanceDB = new LicenceManagementContext();
+            using var _MaintenanceDB = new LicenceManagementContext();
 
             var p_Maintenance = _MaintenanceDB.Projects.Where(p => p.PROJ_maintenance.Equals(true)).FirstOrDefault();
 

@@ -20,12 +20,15 @@ namespace LicencesManagementServer.Controllers
         [Authorize()]
         public Object Add(RequestsData.SoftwareAddRequest p_Request)
         {
-            var _SoftwareDB = new LicenceManagementContext();
+            using var _SoftwareDB = new LicenceManagementContext();
 
             string name = p_Request.Name;
             string icon = p_Request.Img;
 
-            // Empty or null icon is stored as null, meaning no image.
+            // Empty or null icon is stored as null, meaning no image. An uploaded icon is written
+            // only once validation has passed, so a rejected request leaves no image on disk.
+            string path = null;
+            byte[] bytes = null;
             if (icon == "" || icon == null)
             {
                 icon = null;
@@ -34,16 +37,12 @@ namespace LicencesManagementServer.Controllers
             {
                 // File name is the software name plus the current time with spaces, slashes and
                 // colons removed, so the same name saved twice in one second reuses one file name.
-                var path = "../server/wwwroot/img/" + ToFileName(name + DateTime.Now.ToString().Replace(" ", "").Replace("/", "").Replace(":", "") + ".png");
+                path = "../server/wwwroot/img/" + ToFileName(name + DateTime.Now.ToString().Replace(" ", "").Replace("/", "").Replace(":", "") + ".png");
                 // Expects a data URL such as "data:image/png;base64,..." and keeps the part after
                 // the first comma; input without a comma throws.
                 var croppedImage = icon.Split(",")[1];
 
-                byte[] bytes = Convert.FromBase64String(croppedImage);
-
-                // The file is written before validation, so a rejected request still leaves the
-                // image on disk.
-                System.IO.File.WriteAllBytes(path, bytes);
+                bytes = Convert.FromBase64String(croppedImage);
 
                 // Stores the path relative to wwwroot, e.g. "/img/name.png", for serving as a
                 // static file.
@@ -77,12 +76,16 @@ namespace LicencesManagementServer.Controllers
                 software.SOFT_img = icon;
                 software.SOFT_name = name;
 
+                if (bytes != null)
+                {
+                    System.IO.File.WriteAllBytes(path, bytes);
+                }
                 _SoftwareDB.Softwares.Add(software);
-                _SoftwareDB.SaveChangesAsync().Wait();
+                _SoftwareDB.SaveChangesAsync().GetAwaiter().GetResult();
 
                 return StatusCode(StatusCodes.Status200OK, new ReadResponse<Object>(Functions.GetSoftwares()));
             }
-            catch (System.Data.Entity.Infrastructure.DbUpdateException e)
+            catch (Microsoft.EntityFrameworkCore.DbUpdateException e)
             {
                 return StatusCode(StatusCodes.Status500InternalServerError, new SuccessResponse<List<string>>(new List<string>() { "Error al guardar los datos" }));
             }
@@ -96,21 +99,21 @@ namespace LicencesManagementServer.Controllers
         [Authorize()]
         public Object Update(RequestsData.SoftwareUpdateRequest p_Request)
         {
-            var _SoftwareDB = new LicenceManagementContext();
+            using var _SoftwareDB = new LicenceManagementContext();
             string icon = p_Request.Img;
             string name = p_Request.Name;
             int id = p_Request.Id;
 
-            // Only a new data URL is decoded; any other value, such as an existing "/img/..."
-            // path, is stored as it is.
+            // Only a new data URL is decoded, and written once validation has passed; any other
+            // value, such as an existing "/img/..." path, is stored as it is.
+            string path = null;
+            byte[] bytes = null;
             if (icon != null && icon.StartsWith("data"))
             {
-                var path = "../server/wwwroot/img/" + ToFileName(name + DateTime.Now.ToString().Replace(" ", "").Replace("/", "").Replace(":", "") + ".png");
+                path = "../server/wwwroot/img/" + ToFileName(name + DateTime.Now.ToString().Replace(" ", "").Replace("/", "").Replace(":", "") + ".png");
                 var croppedImage = icon.Split(",")[1];
 
-                byte[] bytes = Convert.FromBase64String(croppedImage);
-
-                System.IO.File.WriteAllBytes(path, bytes);
+                bytes = Convert.FromBase64String(croppedImage);
 
 
                 icon = path.Split("/wwwroot")[1];
@@ -149,11 +152,15 @@ namespace LicencesManagementServer.Controllers
                 software.SOFT_img = icon;
                 software.SOFT_name = name;
 
-                _SoftwareDB.SaveChangesAsync().Wait();
+                if (bytes != null)
+                {
+                    System.IO.File.WriteAllBytes(path, bytes);
+                }
+                _SoftwareDB.SaveChangesAsync().GetAwaiter().GetResult();
 
                 return StatusCode(StatusCodes.Status200OK, new ReadResponse<Object>(Functions.GetSoftwares()));
             }
-            catch (System.Data.Entity.Infrastructure.DbUpdateException e)
+            catch (Microsoft.EntityFrameworkCore.DbUpdateException e)
             {
                 return StatusCode(StatusCodes.Status500InternalServerError, new SuccessResponse<List<string>>(new List<string>() { "Error al guardar los datos" }));
             }

@@ -23,7 +23,7 @@ namespace LicencesManagementServer.Controllers
         [Authorize()]
         public Object Add(RequestsData.SoftwareVersionAddRequest p_Request)
         {
-            var _SoftwareDB = new LicenceManagementContext();
+            using var _SoftwareDB = new LicenceManagementContext();
 
             string version = p_Request.Version;
             int softwareId = p_Request.SoftwareId;
@@ -61,11 +61,11 @@ namespace LicencesManagementServer.Controllers
                 softvers.SV_SOFT_id = softwareId;
 
                 _SoftwareDB.SoftwareVersions.Add(softvers);
-                _SoftwareDB.SaveChangesAsync().Wait();
+                _SoftwareDB.SaveChangesAsync().GetAwaiter().GetResult();
 
                 return StatusCode(StatusCodes.Status200OK, new ReadResponse<Object>(Functions.GetSoftwaresVersions()));
             }
-            catch (System.Data.Entity.Infrastructure.DbUpdateException e)
+            catch (Microsoft.EntityFrameworkCore.DbUpdateException e)
             {
                 return StatusCode(StatusCodes.Status500InternalServerError, new SuccessResponse<List<string>>(new List<string>() { "Error al guardar los datos" }));
             }
@@ -79,7 +79,7 @@ namespace LicencesManagementServer.Controllers
         [Authorize()]
         public Object Update(RequestsData.SoftwareVersionUpdateRequest p_Request)
         {
-            var _SoftwareDB = new LicenceManagementContext();
+            using var _SoftwareDB = new LicenceManagementContext();
 
             int id = p_Request.Id;
             string version = p_Request.Version;
@@ -93,13 +93,22 @@ namespace LicencesManagementServer.Controllers
                 _Response.Add("Model", Functions.validateModel(ModelState));
             }
 
-            // Update checks only that the version exists, with no uniqueness or software id check,
-            // so it can create duplicates or set the software id to 0.
             var softvers = _SoftwareDB.SoftwareVersions.Where(sv => sv.SV_id.Equals(id)).FirstOrDefault();
 
             if (softvers == null)
             {
                 _Response.Add("Version", new List<string>() { "Software version doesn't exist." });
+            }
+            // As in Add, the version string must be unique within one software (this version
+            // aside), and a software id of 0 is treated as missing.
+            else if (_SoftwareDB.SoftwareVersions.Any(sv => sv.SV_version.Equals(version) && sv.SV_SOFT_id.Equals(softwareId) && sv.SV_id != id))
+            {
+                _Response.Add("Version", new List<string>() { "That software version already exists." });
+            }
+
+            if (softwareId == 0)
+            {
+                _Response.Add("SoftwareId", new List<string>() { "The software field is required." });
             }
 
             if (_Response.Count > 0)
@@ -113,12 +122,12 @@ namespace LicencesManagementServer.Controllers
 
 
                 // Waits synchronously so database errors reach the catch blocks below.
-                _SoftwareDB.SaveChangesAsync().Wait();
+                _SoftwareDB.SaveChangesAsync().GetAwaiter().GetResult();
 
                 // Returns every software version so the client list stays current.
                 return StatusCode(StatusCodes.Status200OK, new ReadResponse<Object>(Functions.GetSoftwaresVersions()));
             }
-            catch (System.Data.Entity.Infrastructure.DbUpdateException e)
+            catch (Microsoft.EntityFrameworkCore.DbUpdateException e)
             {
                 return StatusCode(StatusCodes.Status500InternalServerError, new SuccessResponse<List<string>>(new List<string>() { "Error al guardar los datos" }));
             }

@@ -139,6 +139,10 @@ namespace LicencesManagementServer.Tests
             Assert.Equal(200, (await _server.Post("/SoftwaresVersions/Add", new { Version = "2.0", SoftwareId = first.SOFT_Id })).Status);
             Assert.Equal(422, (await _server.Post("/SoftwaresVersions/Add", new { Version = "2.0", SoftwareId = first.SOFT_Id })).Status);
             Assert.Equal(200, (await _server.Post("/SoftwaresVersions/Add", new { Version = "2.0", SoftwareId = second.SOFT_Id })).Status);
+
+            var other = TestData.Version(first.SOFT_Id);
+            Assert.Equal(422, (await _server.Post("/SoftwaresVersions/Update", new { Id = other.SV_id, Version = "2.0", SoftwareId = first.SOFT_Id })).Status);
+            Assert.Equal(200, (await _server.Post("/SoftwaresVersions/Update", new { Id = other.SV_id, Version = other.SV_version, SoftwareId = first.SOFT_Id })).Status);
         }
 
         [Fact]
@@ -146,6 +150,7 @@ namespace LicencesManagementServer.Tests
         {
             Assert.Equal(422, (await _server.Post("/SoftwaresVersions/Add", new { Version = "3.0", SoftwareId = 0 })).Status);
             Assert.Equal(422, (await _server.Post("/SoftwaresVersions/Update", new { Id = 999999, Version = "3.0", SoftwareId = 1 })).Status);
+            Assert.Equal(422, (await _server.Post("/SoftwaresVersions/Update", new { Id = TestData.Version(TestData.Software().SOFT_Id).SV_id, Version = "3.0", SoftwareId = 0 })).Status);
         }
     }
 }
