@@ -231,8 +231,9 @@ namespace LicencesManagementServer.Controllers
 
 
                 context.Licences.Add(licence);
-                // This save runs the insert, and the second save has nothing left to write. A
-                // DbUpdateException from it becomes the 500 response below.
+                // This save runs the insert, with any realigned floating licences, and the second
+                // save has nothing left to write. A DbUpdateException from it becomes the 500
+                // response below.
                 context.SaveChangesAsync().GetAwaiter().GetResult();
 
                 context.SaveChangesAsync().GetAwaiter().GetResult();

@@ -287,7 +287,7 @@ namespace LicencesManagementServer.Controllers
 
             // A positive floating-server licence count is saved with the project below, so it is
             // left as it was when the update is rejected.
-            if (numberOfLicences != null && numberOfLicences > 0)
+            if (numberOfLicences > 0)
             {
 
                 // Matches only the current licence (not an extended one) of this project whose
