@@ -10,6 +10,7 @@ using DashboardMelvotor.Attributes;
 using LicencesManagementServer.Helpers;
 using LicencesManagementServer.Models;
 using Microsoft.AspNetCore.Cors;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 
 namespace LicencesManagementServer.Controllers
@@ -92,7 +93,7 @@ namespace LicencesManagementServer.Controllers
 
             if (validationMessages.Count > 0)
             {
-                return StatusCode(422, new d_HTTPRequestStatus<IDictionary<String, List<String>>>(validationMessages));
+                return StatusCode(StatusCodes.Status422UnprocessableEntity, new d_HTTPRequestStatus<IDictionary<String, List<String>>>(validationMessages));
             } else
             {
                 try
@@ -117,15 +118,15 @@ namespace LicencesManagementServer.Controllers
                     DBcontext.SaveChangesAsync().GetAwaiter().GetResult();
                     // On success the reply holds the full company list rather than just the new
                     // company.
-                    return StatusCode(200, new d_HTTPRequestStatus<dynamic>(Functions.GetCompanies()));
+                    return StatusCode(StatusCodes.Status200OK, new d_HTTPRequestStatus<dynamic>(Functions.GetCompanies()));
                 }
                 catch (DbUpdateException)
                 {
-                    return StatusCode(500, new d_HTTPRequestStatus<List<string>>(new List<String>() { "Error al guardar los datos" }));
+                    return StatusCode(StatusCodes.Status500InternalServerError, new d_HTTPRequestStatus<List<string>>(new List<String>() { "Error al guardar los datos" }));
                 }
                 catch (Exception)
                 {
-                    return StatusCode(500, new d_HTTPRequestStatus<List<string>>(new List<String>() { "Hubo un error inesperado" }));
+                    return StatusCode(StatusCodes.Status500InternalServerError, new d_HTTPRequestStatus<List<string>>(new List<String>() { "Hubo un error inesperado" }));
                 }
             }
         }
@@ -169,7 +170,7 @@ namespace LicencesManagementServer.Controllers
 
             if (!ModelState.IsValid)
             {
-                Response.StatusCode = 422;
+                Response.StatusCode = StatusCodes.Status422UnprocessableEntity;
                 validationMessages.Add("Model", Functions.validateModel(ModelState));
             }
 
@@ -184,8 +185,8 @@ namespace LicencesManagementServer.Controllers
 
             if (validationMessages.Count > 0)
             {
-                Response.StatusCode = 422;
-                return StatusCode(422, new d_HTTPRequestStatus<IDictionary<String, List<String>>>(validationMessages));
+                Response.StatusCode = StatusCodes.Status422UnprocessableEntity;
+                return StatusCode(StatusCodes.Status422UnprocessableEntity, new d_HTTPRequestStatus<IDictionary<String, List<String>>>(validationMessages));
             }
             else
             {
@@ -205,15 +206,15 @@ namespace LicencesManagementServer.Controllers
                     // Changes go to the entity tracked by this context, so no Update call is
                     // needed before saving.
                     DBcontext.SaveChangesAsync().GetAwaiter().GetResult();
-                    return StatusCode(200, new d_HTTPRequestStatus<dynamic>(Functions.GetCompanies()));
+                    return StatusCode(StatusCodes.Status200OK, new d_HTTPRequestStatus<dynamic>(Functions.GetCompanies()));
                 }
                 catch (DbUpdateException)
                 {
-                    return StatusCode(500, new d_HTTPRequestStatus<List<string>>(new List<String>() { "Error al guardar los datos" }));
+                    return StatusCode(StatusCodes.Status500InternalServerError, new d_HTTPRequestStatus<List<string>>(new List<String>() { "Error al guardar los datos" }));
                 }
                 catch (Exception)
                 {
-                    return StatusCode(500, new d_HTTPRequestStatus<List<string>>(new List<String>() { "Hubo un error inesperado" }));
+                    return StatusCode(StatusCodes.Status500InternalServerError, new d_HTTPRequestStatus<List<string>>(new List<String>() { "Hubo un error inesperado" }));
                 }
             }
         }

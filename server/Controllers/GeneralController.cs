@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using DashboardMelvotor.Attributes;
 using LicencesManagementServer.Models;
 using Microsoft.AspNetCore.Cors;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using LicencesManagementServer.Helpers;
 
@@ -24,7 +25,7 @@ namespace LicencesManagementServer.Controllers
             {
                 // Unlike the other actions, this returns the data object directly, without
                 // wrapping it in d_HTTPRequestStatus.
-                return StatusCode(200, new 
+                return StatusCode(StatusCodes.Status200OK, new 
                 { 
                     Licences = Functions.GetAllLicences(),
                     Softwares = Functions.GetSoftwares(),
@@ -38,7 +39,7 @@ namespace LicencesManagementServer.Controllers
             catch (Exception e)
             {
                 // The exception message is sent to the client along with the generic text.
-                return StatusCode(500, new d_HTTPRequestStatus<List<string>>(new List<string>() { "Error al obtener la primera carga", e.Message }));
+                return StatusCode(StatusCodes.Status500InternalServerError, new d_HTTPRequestStatus<List<string>>(new List<string>() { "Error al obtener la primera carga", e.Message }));
             }
             
         }

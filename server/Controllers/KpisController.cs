@@ -3,6 +3,7 @@ using LicencesManagementServer.Controllers.RequestsData;
 using LicencesManagementServer.Helpers;
 using LicencesManagementServer.Models;
 using Microsoft.AspNetCore.Cors;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using System;
 using System.Collections.Generic;
@@ -28,13 +29,13 @@ namespace LicencesManagementServer.Controllers
             {
                 // The KPI result is wrapped in d_HTTPRequestStatus, the same envelope used for
                 // errors.
-                return StatusCode(200, new d_HTTPRequestStatus<dynamic>(Functions.GetAllKpis()));
+                return StatusCode(StatusCodes.Status200OK, new d_HTTPRequestStatus<dynamic>(Functions.GetAllKpis()));
             }
             catch (Exception e)
             {
                 // This reuses the first-load error text, and the exception message is sent to the
                 // client.
-                return StatusCode(500, new d_HTTPRequestStatus<List<string>>(new List<String>() { "Error al obtener la primera carga", e.Message }));
+                return StatusCode(StatusCodes.Status500InternalServerError, new d_HTTPRequestStatus<List<string>>(new List<String>() { "Error al obtener la primera carga", e.Message }));
             }
         }
     }
