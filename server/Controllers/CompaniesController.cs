@@ -59,7 +59,6 @@ namespace LicencesManagementServer.Controllers
                 image = "/img/anon.png";
             } else
             {
-                var date     = new DateTime();
                 // The file name is the company name plus the current time with spaces, slashes and
                 // colons stripped, so two uploads for one company in the same second write to the
                 // same file.
@@ -68,7 +67,6 @@ namespace LicencesManagementServer.Controllers
                 // makes index 1 throw here, before the try block, so the error is not turned into
                 // a 500 message.
                 var img      = image.Split(",")[1];
-                var datePath = date.ToString().Split(" ")[1];
                 // Invalid base64 throws FormatException at this point, also outside the try block.
                 bytes = Convert.FromBase64String(img);
                 // Keeps only the part after "/wwwroot", e.g. "/img/Acme_1.png", which is the path
@@ -157,10 +155,8 @@ namespace LicencesManagementServer.Controllers
             Byte[] bytes = null;
             if (image != null && image.StartsWith("data"))
             {
-                var date = new DateTime();
                 path = "../server/wwwroot/img/" + ImageFileName(name + DateTime.Now.ToString().Replace(" ", "").Replace("/", "").Replace(":", "")) + ".png";
                 var img = image.Split(",")[1];
-                var datePath = date.ToString().Split(" ")[1];
                 bytes = Convert.FromBase64String(img);
                 image = path.Split("/wwwroot")[1];
             }

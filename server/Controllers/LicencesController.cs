@@ -225,9 +225,9 @@ namespace LicencesManagementServer.Controllers
                 licence.LIC_Alert = licenceAlert;
                 licence.LIC_training = training;
 
-                DateTime Time1 = DateTime.Now; 
-                Console.WriteLine(Time1.ToString());
-                licence.LIC_Creation_Date = Time1;
+                DateTime creationDate = DateTime.Now; 
+                Console.WriteLine(creationDate.ToString());
+                licence.LIC_Creation_Date = creationDate;
 
 
                 context.Licences.Add(licence);
@@ -429,9 +429,9 @@ namespace LicencesManagementServer.Controllers
                 licence.LIC_Alert = licenceAlert;
                 licence.LIC_training = training;
 
-                DateTime Time1 = DateTime.Now; 
-                Console.WriteLine(Time1.ToString());
-                licence.LIC_Creation_Date = Time1;
+                DateTime creationDate = DateTime.Now; 
+                Console.WriteLine(creationDate.ToString());
+                licence.LIC_Creation_Date = creationDate;
 
 
                 context.Licences.Add(licence);
@@ -674,9 +674,8 @@ namespace LicencesManagementServer.Controllers
                 licence.LIC_Alert = licenceAlert;
                 licence.LIC_training = training;
 
-                DateTime Time1 = DateTime.Now; 
                 // The creation date is kept; only a row that has none gets the time of this edit.
-                licence.LIC_Creation_Date ??= Time1;
+                licence.LIC_Creation_Date ??= DateTime.Now;
 
                 // Always assigned, so an update sent without ActivateLicenceId makes this row a
                 // chain head again.

@@ -132,7 +132,7 @@ namespace LicencesManagementServer.Models
 
             // The column defaults to false, so rows inserted with false take the value from the
             // database.
-            modelBuilder.Entity<Licences>().Property(b => b.LIC_Alert).HasDefaultValue(Boolean.Parse("False"));
+            modelBuilder.Entity<Licences>().Property(b => b.LIC_Alert).HasDefaultValue(false);
 
         }
 
