@@ -447,7 +447,7 @@ namespace LicencesManagementServer.Controllers
                     // extended. They are re-pointed to the new row so the chain does not split.
                     // For example, if A was extended by B and now B is extended by C, then A moves
                     // from B to C.
-                    var types = context.Licences.Where(lic => lic.LIC_activated_licence_id.Equals(id)).Select(lic => new
+                    var earlierLicences = context.Licences.Where(lic => lic.LIC_activated_licence_id.Equals(id)).Select(lic => new
                      {
                          id = lic.LIC_Id,
                          changeType = lic.LIC_change_type,
@@ -469,19 +469,19 @@ namespace LicencesManagementServer.Controllers
                          training = lic.LIC_training
                      }).ToList();
 
-                    Console.WriteLine(types);
+                    Console.WriteLine(earlierLicences);
 
-                foreach (var parent in types)
+                foreach (var earlierLicence in earlierLicences)
                     {
-                        var son = context.Licences.Where(l => l.LIC_Id.Equals(parent.id)).FirstOrDefault();
-                        son.LIC_activated_licence_id = licenceId;
+                        var earlierEntry = context.Licences.Where(l => l.LIC_Id.Equals(earlierLicence.id)).FirstOrDefault();
+                        earlierEntry.LIC_activated_licence_id = licenceId;
                     }
 
 
                 // The extended licence itself now points at its replacement. From then on, the
                 // null-head lookups in Add skip it.
-                var update = context.Licences.Where(l => l.LIC_Id.Equals(id)).FirstOrDefault();
-                update.LIC_activated_licence_id = licenceId;
+                var extendedLicence = context.Licences.Where(l => l.LIC_Id.Equals(id)).FirstOrDefault();
+                extendedLicence.LIC_activated_licence_id = licenceId;
 
                 // One save commits the re-pointing of all chain members together.
                 context.SaveChangesAsync().GetAwaiter().GetResult();

@@ -292,11 +292,11 @@ namespace LicencesManagementServer.Controllers
 
                 // Matches only the current licence (not an extended one) of this project whose
                 // software is named exactly "License Floating Server".
-                var floatSServerLicence = _ProjectDB.Licences.Include(l => l.SoftwareVersions.Software).Where(l => l.LIC_PROJ_id == id && l.SoftwareVersions.Software.SOFT_name == "License Floating Server" && l.LIC_activated_licence_id == null).FirstOrDefault();
+                var floatingServerLicence = _ProjectDB.Licences.Include(l => l.SoftwareVersions.Software).Where(l => l.LIC_PROJ_id == id && l.SoftwareVersions.Software.SOFT_name == "License Floating Server" && l.LIC_activated_licence_id == null).FirstOrDefault();
 
-                if (floatSServerLicence != null)
+                if (floatingServerLicence != null)
                 {
-                    floatSServerLicence.LIC_float_licences_number = numberOfLicences;
+                    floatingServerLicence.LIC_float_licences_number = numberOfLicences;
                 }
             }
 
