@@ -62,99 +62,67 @@ namespace LicencesManagementServer.Helpers
         {
             using LicenceManagementContext db = new LicenceManagementContext();
 
-            try
+            var query = db.Softwares.Select(co => new
             {
-                var query = db.Softwares.Select(co => new
-                {
-                    id = co.SOFT_Id,
-                    img = co.SOFT_img,
-                    name = co.SOFT_name,
-                });
+                id = co.SOFT_Id,
+                img = co.SOFT_img,
+                name = co.SOFT_name,
+            });
 
-                return query.ToList();
-            }
-            catch (Exception ex)
-            {
-                // A failure reaches the caller, so it is not taken for a table with no rows.
-                throw;
-            }          
+            return query.ToList();
         }
 
         public static object GetCompanies()
         {
             using LicenceManagementContext db = new LicenceManagementContext();
 
-            try
+            var query = db.Companies.Select(co => new
             {
-                var query = db.Companies.Select(co => new
-                {
-                    id = co.COMP_Id,
-                    img = co.COMP_img,
-                    name = co.COMP_name,
-                    cif = co.COMP_CIF,
-                    country = co.COMP_country,
-                    city = co.COMP_city,
-                    type = co.COMP_type
-                });
+                id = co.COMP_Id,
+                img = co.COMP_img,
+                name = co.COMP_name,
+                cif = co.COMP_CIF,
+                country = co.COMP_country,
+                city = co.COMP_city,
+                type = co.COMP_type
+            });
 
-                return query.ToList();
-            }
-            catch (Exception ex)
-            {
-                // A failure reaches the caller, so it is not taken for a table with no rows.
-                throw;
-            }
+            return query.ToList();
         }
 
         public static object GetUsers()
         {
             using LicenceManagementContext db = new LicenceManagementContext();
 
-            try
+            var query = db.Users.Select(co => new
             {
-                var query = db.Users.Select(co => new
-                {
-                    id = co.U_Id,
-                    img = co.U_img,
-                    name = co.U_name,
-                    surname = co.U_Surname,
-                    email = co.U_email,
-                    emailSecondary = co.U_email_secondary,
-                    companyId = co.U_COMP_id,
-                    advancedTrainingDate = co.U_advanced_training_date,
-                    expertTrainingDate = co.U_expert_training_date,
-                    masterTrainingDate = co.U_master_training_date
-                });
+                id = co.U_Id,
+                img = co.U_img,
+                name = co.U_name,
+                surname = co.U_Surname,
+                email = co.U_email,
+                emailSecondary = co.U_email_secondary,
+                companyId = co.U_COMP_id,
+                advancedTrainingDate = co.U_advanced_training_date,
+                expertTrainingDate = co.U_expert_training_date,
+                masterTrainingDate = co.U_master_training_date
+            });
 
-                return query.ToList();
-            }
-            catch
-            {
-                // A failure reaches the caller, so it is not taken for a table with no rows.
-                throw;
-            }
+            return query.ToList();
         }
 
         public static object GetSoftwaresVersions()
         {
             using LicenceManagementContext db = new LicenceManagementContext();
 
-            try
+            var query = db.SoftwareVersions.Select(sv => new
             {
-                var query = db.SoftwareVersions.Select(sv => new
-                {
-                    id = sv.SV_id,
-                    version = sv.SV_version,
-                    softwareId = sv.SV_SOFT_id
-                });
+                id = sv.SV_id,
+                version = sv.SV_version,
+                softwareId = sv.SV_SOFT_id
+            });
 
-                return query.ToList();
-            }
-            catch
-            {
-                // A failure reaches the caller, so it is not taken for a table with no rows.
-                throw;
-            }
+            return query.ToList();
         }
 
         public static object GetProjects()
